@@ -1,0 +1,9 @@
+namespace CatchThePhantom.Core.Game
+{
+  public enum SpecialCardMeaning
+  {
+    Unknown,
+    Incognito,
+    DoubleStep
+  }
+}

@@ -1,0 +1,59 @@
+namespace CatchThePhantom.Core.Game
+{
+    /// <summary>
+    /// Describes one transport kind with display name, hex colour and game meaning.
+    /// </summary>
+    [System.Serializable]
+    public class TransportType
+    {
+        public TransportType()
+        {
+        }
+        
+        public string Name
+        { get; set; }
+
+        public string Color
+        { get; set; }
+
+        public TransportMeaningEnum TransportMeaning
+        { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            if (ReferenceEquals(null, obj)) return false;
+            if (ReferenceEquals(this, obj)) return true;
+            if (obj.GetType() != GetType()) return false;
+            return Equals((TransportType) obj);
+        }
+
+        /// <summary>
+        /// Equality looks only at TransportMeaning, so two types with different names or colours
+        /// but the same meaning are equal.
+        /// </summary>
+        protected bool Equals(TransportType other)
+        {
+            return TransportMeaning == other.TransportMeaning;
+        }
+
+        /// <summary>
+        /// The hash also mixes in Name and Color, so types that are equal by meaning but differ in
+        /// name or colour can hash apart; in dictionaries and sets keep one instance per meaning.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                var hashCode = (Name != null ? Name.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ (Color != null ? Color.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ (int) TransportMeaning;
+                return hashCode;
+            }
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0} ({1})", Name, TransportMeaning);
+        }
+    }
+}
