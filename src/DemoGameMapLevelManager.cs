@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CatchThePhantom.Core.Actors;
 using CatchThePhantom.Core.Game;
-using CatchThePhantom.Core.Game.PlayingPlayers;
+using static CatchThePhantom.Core.Game.PlayingPlayers;
 using CatchThePhantom.Core.Maps;
 using CatchThePhantom.Core.Maps.MapStructures;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using CatchThePhantom.Core.Actors;
 using CatchThePhantom.Core.Maps;
 using UnityEngine;
-using CatchThePhantom.Core.Players;
 using System;
-using UnityExtensions.Extensions;
 using UnityExtensions.Libs;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,6 +11,8 @@ using UnityEngine.SceneManagement;
 
 namespace CatchThePhantom.Core.Game
 {
+    using UnityExtensions.Libs;
+
 	[Serializable]
 	public class GameState
 	{

@@ -8,6 +8,8 @@ namespace CatchThePhantom.Core.Game
   {
     Unknown = 0x0,
 
+    NoTransportType = Unknown,
+
     Type1 = 0x1,
 
     Type2 = 0x2,

@@ -29,7 +29,7 @@ namespace CatchThePhantom.Core.Maps
         /// Seznam sousedů tohoto vrcholu, první hodnota n-tice značí klíč, na kterém bychom našli hranu sousedu, 
         /// kde máme uložen jeho index a druhá hodnota n-tice značí vlastní třídu hrany
         /// </summary>
-        public List<Tuple<int, Road>> Neighbours { get; set; }
+        public List<UnityExtensions.Libs.Tuple<int, Road>> Neighbours { get; set; }
 
         /// <summary>
         /// Seznam všech typů dopravních prostředků, které lze použít ve vrcholu

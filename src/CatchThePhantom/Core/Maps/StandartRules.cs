@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using CatchThePhantom.Core.Actors;
 using CatchThePhantom.Core.Game;
-using UnityExtensions.API;
 using UnityExtensions.Libs;
 
 namespace CatchThePhantom.Core.Maps

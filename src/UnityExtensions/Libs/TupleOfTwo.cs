@@ -1,0 +1,21 @@
+using System;
+
+namespace UnityExtensions.Libs
+{
+    /// <summary>
+    /// A serializable pair of values, First and Second, compared by reference.
+    /// </summary>
+    [Serializable]
+    public class Tuple<T1, T2>
+    {
+        public Tuple(T1 first, T2 second)
+        {
+            First = first;
+            Second = second;
+        }
+
+        public T1 First { get; private set; }
+
+        public T2 Second { get; private set; }
+    }
+}
