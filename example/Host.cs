@@ -352,6 +352,12 @@ namespace Example
             if (game.CurrentActor != null)
             {
                 screen.AppendLine(string.Format("round {0}, step {1}, on turn: {2}", game.CurrentRoundHumanReadable, game.AlreadyPlayedSteps, game.CurrentActor.Name));
+                var site = game.GetCurrentSiteForCurrentActor();
+                if (site != null)
+                {
+                    screen.AppendLine("roads from " + site.Index + ": " + string.Join(", ", site.Neighbours.Where(n => n.First < 100)
+                        .Select(n => n.First + " " + string.Join("/", n.Second.TransportTypes.Select(t => t.Name)))));
+                }
             }
             foreach (var piece in GameObject.FindGameObjectsWithTag("Player").Select(go => go.GetComponent<PlayerGameObject>()))
             {

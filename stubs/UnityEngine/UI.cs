@@ -17,7 +17,15 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
+        private float _alpha = 1f;
+
+        /// <summary>Kept between 0 and 1, as the engine keeps it.</summary>
+        public float alpha
+        {
+            get { return _alpha; }
+            set { _alpha = Mathf.Clamp(value, 0, 1); }
+        }
+
         public bool interactable = true;
         public bool blocksRaycasts = true;
     }
