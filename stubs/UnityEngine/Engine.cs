@@ -441,7 +441,7 @@ namespace UnityEngine
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var kept = engineType || (field.IsPublic && !field.IsInitOnly) || field.IsDefined(typeof(SerializeField), false);
-                    if (kept && !field.IsNotSerialized)
+                    if (kept && !field.IsDefined(typeof(NonSerializedAttribute), false))
                     {
                         field.SetValue(target, Remap(field.GetValue(source), map));
                     }
