@@ -382,7 +382,7 @@ namespace Example
                 var till = slip.transform.Find("TillArrival").GetComponent<Text>();
                 var last = Enumerable.Range(0, 6).Select(i => slip.transform.Find("Previous" + i))
                     .Select(p => p.Find("Image").GetComponent<Image>().sprite)
-                    .Select((s, i) => s == null ? "-" : s.name + (slip.transform.Find("Previous" + i).GetComponent<Image>().color.r < 0.5f ? " dark" : ""));
+                    .Select((s, i) => s == null ? "-" : s.name + (slip.transform.Find("Previous" + i).GetComponent<Image>().color.ToString() == new Color(0.4f, 0.4f, 0.4f).ToString() ? " dark" : ""));
                 var cells = slip.transform.Find("RoundsPanel/Grid");
                 var rounds = Enumerable.Range(0, cells.childCount).Select(cells.GetChild).Select(c =>
                     c.Find("Number").GetComponent<Text>().text

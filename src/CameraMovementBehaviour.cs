@@ -90,7 +90,7 @@ public class CameraMovementBehaviour : MonoBehaviour {
 
                     // Moves a fraction of the remaining offset each frame, capped at 1 so a long
                     // frame cannot overshoot.
-                    transform.Translate(normalized * Mathf.Min(1f, 3f * Time.deltaTime));
+                    transform.Translate(normalized * Mathf.Min(1f, 3f * Time.deltaTime), Space.World);
                 }
             }
 

@@ -98,5 +98,46 @@ namespace Game.Tests
             Host.Tap(far.Index);
             Assert.DoesNotContain(Host.Buttons(), b => b.name.StartsWith("GUI_TicketButton"));
         }
+
+        [Fact]
+        public void Job04_SkipTheMoveAnimation()
+        {
+            StartGame();
+            Assert.Null(Host.FindButton("Skip"));
+            var move = ReachableMove();
+            PlayMove(move.Site, move.Type);
+            Assert.Equal(0, Game.AlreadyPlayedSteps);
+            Assert.NotNull(Host.FindButton("Skip"));
+
+            Host.Press("Skip");
+            Assert.Equal(1, Game.AlreadyPlayedSteps);
+            Assert.Equal(PositionOf(move.Site), PieceOf(Game.Actors[0]).transform.position);
+            Assert.Null(Host.FindButton("Skip"));
+        }
+
+        [Fact]
+        public void Job05_ThePhantomsSecretTurnAndReveals()
+        {
+            StartGame();
+            var phantom = Game.Actors[0];
+            Host.Frames(10);
+            Assert.Single(Engine.SceneObjects(), go => go.name == "GUI_PhantomOverlay(Clone)");
+            Assert.False(Shown(phantom));
+            Host.Press("StartPhantomTurn");
+            Assert.True(Shown(phantom));
+
+            var seen = new System.Collections.Generic.List<bool>();
+            for (var step = 1; step <= 9; step++)
+            {
+                PlayStep();
+                seen.Add(Shown(phantom));
+            }
+            Assert.Equal(new[] { false, false, false, false, false, false, true, true, false }, seen);
+        }
+
+        private static bool Shown(Actor actor)
+        {
+            return PieceOf(actor).GetComponentsInChildren<MeshRenderer>().All(r => r.enabled);
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using CatchThePhantom.Core;
 using CatchThePhantom.Core.Actors;
 using CatchThePhantom.Core.Game;
 using CatchThePhantom.Core.Maps;
@@ -13,6 +15,20 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>A game state whose positions and steps a test can set.</summary>
+    public class ScriptedState : GameState
+    {
+        public void Place(Actor actor, Site site)
+        {
+            _currentPositions[actor] = site;
+        }
+
+        public void Jump(int steps)
+        {
+            AlreadyPlayedSteps = steps;
+        }
+    }
+
     /// <summary>
     /// Each test starts the example's host on the menu, with saves in a fresh temporary folder.
     /// </summary>
@@ -26,6 +42,9 @@ namespace Game.Tests
             Directory.CreateDirectory(DataFolder);
             SaveLoadFile.PersistanceDataPath = DataFolder;
             GameState.Instance = NewState();
+            // Start sites are drawn at random; a fixed seed keeps every detective off site 29,
+            // which only train and ship roads leave.
+            typeof(Utils).GetField("_random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(7));
             Host = new Host();
         }
 
@@ -98,6 +117,7 @@ namespace Game.Tests
                 Host.Frames(1);
             }
             Assert.Equal(step, Game.AlreadyPlayedSteps);
+            Host.Frames(Host.SettleFrames);
         }
 
         /// <summary>The number of the ticket button that shows the transport's colour.</summary>
