@@ -139,5 +139,113 @@ namespace Game.Tests
         {
             return PieceOf(actor).GetComponentsInChildren<MeshRenderer>().All(r => r.enabled);
         }
+
+        [Fact]
+        public void Job06_ThePhantomsSlipPanel()
+        {
+            StartGame();
+            var slip = Find("PhantomSlip").transform;
+            Assert.Equal("1", slip.Find("Round").GetComponent<Text>().text);
+            Assert.Equal("-2", slip.Find("TillArrival").GetComponent<Text>().text);
+            Assert.Equal(Color.black, slip.Find("TillArrival").GetComponent<Text>().color);
+            var cells = slip.Find("RoundsPanel/Grid");
+            Assert.Equal(24, cells.childCount);
+            Assert.Equal(Color.red, cells.GetChild(2).GetComponent<Image>().color);
+            Assert.Equal(Color.black, cells.GetChild(23).GetComponent<Image>().color);
+
+            PlayStep(t => t.Name == "Taxi");
+            Assert.Equal("Taxi", slip.Find("Previous0/Image").GetComponent<Image>().sprite.name);
+            Assert.Equal("Taxi(Clone)", cells.GetChild(0).GetChild(1).name);
+
+            Host.Drag(-200, 0, null, 0);
+            Assert.Equal(300, slip.localPosition.x);
+            Host.Drag(200, 0, null, 0);
+            Assert.Equal(500, slip.localPosition.x);
+
+            var trigger = slip.GetComponent<UnityEngine.EventSystems.EventTrigger>();
+            var camera = Find("CameraRig").GetComponent<CameraMovementBehaviour>();
+            Engine.PointerOverUI = true;
+            Input.FeedMouse(slip.position);
+            Input.FeedButton(0, true);
+            Host.Frames(1);
+            trigger.Raise(UnityEngine.EventSystems.EventTriggerType.PointerDown);
+            Input.FeedMouse(slip.position - new Vector3(40, 0));
+            Host.Frames(1);
+            trigger.Raise(UnityEngine.EventSystems.EventTriggerType.Drag);
+            Host.Frames(2);
+            Assert.Equal(460, slip.localPosition.x);
+            Assert.True(camera.Locked);
+            Input.FeedButton(0, false);
+            Host.Frames(1);
+            trigger.Raise(UnityEngine.EventSystems.EventTriggerType.PointerUp);
+            trigger.Raise(UnityEngine.EventSystems.EventTriggerType.EndDrag);
+            Host.Frames(2);
+            Assert.False(camera.Locked);
+        }
+
+        [Fact]
+        public void Job07_ThePlayersSeatPanels()
+        {
+            StartGame();
+            PlayStep();
+            var seat = Find("SeatPanel1").transform;
+            Assert.True(Host.Showing(seat.Find("Activated").gameObject));
+            Assert.False(Host.Showing(seat.Find("Deactivated").gameObject));
+            Assert.True(Host.Showing(Find("SeatPanel4").transform.Find("Deactivated").gameObject));
+            Assert.False(Find("SeatPanel0").transform.Find("Activated").gameObject.activeInHierarchy);
+            var info = seat.Find("Activated/Info");
+            Assert.Equal(ButtonIneraction.ToColor(Game.CurrentActor.Color), info.Find("PlayerBackground").GetComponent<Image>().color);
+            Assert.Equal("12", info.Find("Tickets/Tram/Text").GetComponent<Text>().text);
+            Assert.Equal(Color.gray, info.Find("Tickets/Train").GetComponent<Image>().color);
+            Assert.Equal(Color.white, info.Find("Tickets/Taxi").GetComponent<Image>().color);
+            Assert.Equal(0, Game.CurrentPlayerAxisRotation);
+            Assert.Equal(45, Game.CurrentPlayerRotation, 3);
+
+            PlayStep();
+            Assert.Equal(180, Game.CurrentPlayerAxisRotation, 3);
+            Assert.True(Host.Showing(Find("SeatPanel4").transform.Find("Activated").gameObject));
+        }
+
+        [Fact]
+        public void Job09_SaveAndContinue()
+        {
+            var save = DataFolder + SaveFileManager.GAME_STATE_FILEPATH;
+            StartGame();
+            Assert.False(File.Exists(save));
+            PlayStep();
+            Assert.True(File.Exists(save));
+            var played = Describe();
+
+            GameState.Instance = null;
+            Host.Key("escape");
+            Host.Press("ToMenu");
+            Assert.Equal(2, Game.PlayingPlayers.PlayersInGame.Count);
+            Assert.Null(Host.Press("Continue"));
+            Assert.Equal(1, Engine.CurrentScene);
+            Assert.Equal(played, Describe());
+
+            Host.Key("escape");
+            Host.Press("ToMenu");
+            StartGame();
+            Assert.Null(Engine.LastException);
+            Assert.Equal(0, Game.AlreadyPlayedSteps);
+            Assert.All(Game.Actors, a => Assert.Empty(a.HistoryTrace));
+            var saved = SaveFileManager.LoadGameState();
+            Assert.All(saved.Actors, a => Assert.NotNull(saved.GetCurrentSiteForActor(a)));
+
+            GameState.Instance = null;
+            Host.Key("escape");
+            Host.Press("ToMenu");
+            StartGame();
+            Assert.False(File.Exists(save));
+        }
+
+        /// <summary>Round, turn, and each actor's site, tickets and moves, with where its piece stands.</summary>
+        private static string Describe()
+        {
+            return string.Format("round {0} step {1} turn {2}; ", Game.CurrentRoundHumanReadable, Game.AlreadyPlayedSteps, Game.CurrentActor.Name)
+                + string.Join("; ", Game.Actors.Select(a => string.Format("{0} at {1} ({2}) tickets {3} moves {4}", a.Name, Game.GetCurrentSiteForActor(a).Index,
+                    PieceOf(a).transform.position, string.Join(",", Game.GetCardsForActor(a).Values), string.Join(",", a.HistoryTrace.Select(m => m.ToIndex + " " + m.UsedCard.Name)))));
+        }
     }
 }

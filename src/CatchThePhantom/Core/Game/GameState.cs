@@ -339,9 +339,6 @@ namespace CatchThePhantom.Core.Game
             // Actors wraps _actors, so Rules.Init sees the actors just added.
             Rules.Init(Map, Actors);
 
-            // Na zaciatku je index == 0 - teda v prvom kole
-            AlreadyPlayedSteps = 0;
-
             // Clear actor cards
             _cardPosessions.Clear();
             foreach (var actor in _actors) {
@@ -354,10 +351,11 @@ namespace CatchThePhantom.Core.Game
             foreach (var actor in _actors)
             {
                 var startingPosIndex = Rules.GetInitialPositionFor(actor);
-                // If the step reset above raised OnStepCompleted, its handlers saw the previous
-                // cards and positions.
                 _currentPositions[actor] = GetSite(startingPosIndex);
             }
+
+            // Na zaciatku je index == 0 - teda v prvom kole
+            AlreadyPlayedSteps = 0;
 
             // Recomputed explicitly because the setter skips all of this when steps were already
             // 0.
@@ -379,7 +377,6 @@ namespace CatchThePhantom.Core.Game
 
             _actors.Clear();
             _actors.AddRange(newInstance._actors);
-            Actors = newInstance.Actors;
 
             Rules = newInstance.Rules;
 

@@ -1,0 +1,85 @@
+using System.IO;
+using System.Linq;
+using CatchThePhantom.Core.Actors;
+using CatchThePhantom.Core.Game;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The jobs that need a game state whose positions and steps a test sets.</summary>
+    public class EndTests : HostTest
+    {
+        protected override GameState NewState()
+        {
+            return new ScriptedState();
+        }
+
+        private static ScriptedState State
+        {
+            get { return (ScriptedState)GameState.Instance; }
+        }
+
+        private bool Showing(string overlay)
+        {
+            return Engine.SceneObjects().Any(go => go.name == overlay + "(Clone)" && Example.Host.Showing(go));
+        }
+
+        [Fact]
+        public void Job08_EndOfTheGame_ADetectiveOnThePhantomsSiteWins()
+        {
+            StartGame();
+            PlayStep();
+            var move = ReachableMove();
+            State.Place(Game.Actors[0], move.Site);
+            PlayMove(move.Site, move.Type);
+            WaitForStep(2);
+            Assert.True(Showing("PhantomLostOverlay"));
+
+            Host.Key("escape");
+            Assert.DoesNotContain(Engine.SceneObjects(), go => go.name == "QuitOverlay(Clone)");
+        }
+
+        [Fact]
+        public void Job08_EndOfTheGame_ThePhantomWinsAtTheEndOfTheLastRound()
+        {
+            StartGame();
+            Host.Press("StartPhantomTurn");
+            State.Jump(24 * 3 - 1);
+            Host.Frames(Example.Host.SettleFrames);
+            Assert.False(Showing("PhantomWonOverlay"));
+            PlayStep();
+            Assert.True(Showing("PhantomWonOverlay"));
+            Assert.False(Showing("PhantomLostOverlay"));
+        }
+
+        [Fact]
+        public void Job12_DayNightAndScenery()
+        {
+            StartGame();
+            var light = GameObject.Find("DayNight").transform;
+            var control = light.GetComponent<LightControl>();
+            Assert.Equal(90, light.eulerAngles.x, 1);
+            Assert.False(light.Find("Stars").gameObject.activeSelf);
+            Assert.Equal(1, control.PrimaryLight.shadowStrength, 2);
+
+            State.Jump(3 * 6);
+            Assert.Equal(18, Game.TimeOfDay);
+            Host.Frames(200);
+            Assert.Equal(0, light.eulerAngles.x, 1);
+            Assert.True(light.Find("Stars").gameObject.activeSelf);
+            Assert.Equal(0, control.PrimaryLight.shadowStrength);
+
+            var beacon = GameObject.Find("Beacon").transform;
+            var car = GameObject.Find("Car").transform;
+            var angle = beacon.eulerAngles.y;
+            var start = car.position;
+            Host.Frames(10);
+            Assert.NotEqual(angle, beacon.eulerAngles.y);
+            Assert.True(car.position.z < start.z);
+            Host.Frames(80);
+            Assert.True(car.position.z > start.z - 10);
+        }
+    }
+}
