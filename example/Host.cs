@@ -120,7 +120,7 @@ namespace Example
             {
                 EventSystem.current.SetSelectedGameObject(reaches ? button.gameObject : null);
             }
-            Input.FeedMouse(point);
+            MoveTo(point);
             Input.FeedButton(0, true);
             Engine.Frame();
             Input.FeedButton(0, false);
@@ -188,7 +188,7 @@ namespace Example
             Action<EventTriggerType> raise = type => { if (trigger != null) trigger.Raise(type); };
             var start = target == null ? Corner : (Vector2)target.transform.position;
             Engine.PointerOverUI = target != null;
-            Input.FeedMouse(start);
+            MoveTo(start);
             Input.FeedButton(button, true);
             Engine.Frame();
             raise(EventTriggerType.PointerDown);
@@ -237,11 +237,21 @@ namespace Example
         private static void Click(Vector2 point)
         {
             Engine.PointerOverUI = false;
-            Input.FeedMouse(point);
+            MoveTo(point);
             Input.FeedButton(0, true);
             Engine.Frame();
             Input.FeedButton(0, false);
             Engine.Frame();
+        }
+
+        /// <summary>The pointer moves to the point before a press, as a hand does.</summary>
+        private static void MoveTo(Vector2 point)
+        {
+            if ((Vector2)Input.mousePosition - point != Vector2.zero)
+            {
+                Input.FeedMouse(point);
+                Engine.Frame();
+            }
         }
 
         /// <summary>Shown: active, not scaled away, and not faded out by a canvas group.</summary>
