@@ -36,8 +36,8 @@ namespace Example
             var group = Add<CanvasGroup>(canvas);
             arrival = Add<CanvasSmoothArrivalBehavior>(canvas, c => { c.CanvasGroup = group; c.Speed = 2f; });
             Add<LocalizationBehaviour>(canvas);
+            Add<ScaleToDpi>(Picture("Frame", canvas.transform, new Color(0.2f, 0.2f, 0.3f), 0, 0, 600).gameObject);
             var background = Picture("Background", canvas.transform, new Color(0.1f, 0.1f, 0.2f), 0, 0, 1256);
-            Add<ScaleToDpi>(background.gameObject);
             Add<ScaleToCanvas>(background.gameObject, s => { s.Width = true; s.Height = true; s.Aspect = true; });
             return canvas;
         }
