@@ -275,7 +275,7 @@ public class PhantomSlipController : SwipeScript {
                     inner.transform.GetComponent<Image>().sprite = Taxi;
                 }
                 break;
-            case "Boat":
+            case "Ship":
                 image.color = Color.blue;
                 if (inner != null &&
                     inner.transform.GetComponent<Image>() != null)

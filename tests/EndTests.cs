@@ -81,5 +81,18 @@ namespace Game.Tests
             Host.Frames(80);
             Assert.True(car.position.z > start.z - 10);
         }
+
+        [Fact]
+        public void APhantomsShipMoveShowsInTheSlipPanel()
+        {
+            StartGame();
+            State.Place(Game.Actors[0], Game.GetSite(30));
+            PlayMove(Game.GetSite(29), Game.Map.GetSite(29).ListAvailableTransportTypesToMeFromSite(30).Single(t => t.Name == "Ship"));
+            WaitForStep(1);
+            var slip = GameObject.Find("PhantomSlip").transform;
+            Assert.Equal("Boat", slip.Find("Previous0/Image").GetComponent<Image>().sprite.name);
+            Assert.Equal(Color.blue, slip.Find("Previous0").GetComponent<Image>().color);
+            Assert.Equal("Ship(Clone)", slip.Find("RoundsPanel/Grid").GetChild(0).GetChild(1).name);
+        }
     }
 }
