@@ -16,6 +16,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>A game state whose positions and steps a test can set.</summary>
+    [Serializable]
     public class ScriptedState : GameState
     {
         public void Place(Actor actor, Site site)
