@@ -109,9 +109,11 @@ namespace Game.Tests
             Assert.Equal(0, Game.AlreadyPlayedSteps);
             Assert.NotNull(Host.FindButton("Skip"));
 
-            Host.Press("Skip");
+            Host.FindButton("Skip").onClick.Invoke();
+            Host.Frames(1);
             Assert.Equal(1, Game.AlreadyPlayedSteps);
             Assert.Equal(PositionOf(move.Site), PieceOf(Game.Actors[0]).transform.position);
+            Host.Frames(Host.SettleFrames);
             Assert.Null(Host.FindButton("Skip"));
         }
 
