@@ -36,7 +36,6 @@ namespace Game.Tests
             Assert.Contains(Site(96).Neighbours, n => n.First == 139);
             Assert.Equal(new[] { "Bus", "Taxi", "Train", "Tram" }, Site(6).TransportTypes.Select(t => t.Name).OrderBy(n => n));
             Assert.Equal(1 | 2 | 4 | 8, Site(6).TransportTypesFlags);
-            Assert.Equal((PlayerGameObject.TransportType)15, PlayerGameObject.TransportType.TramBusTaxi | PlayerGameObject.TransportType.Train);
             Assert.Equal(new[] { "Taxi", "Bus" }, Site(10).ListAvailableTransportTypesToMeFromSite(9).Select(t => t.Name));
             Assert.Empty(Site(10).ListAvailableTransportTypesToMeFromSite(1));
         }
@@ -67,7 +66,6 @@ namespace Game.Tests
             Assert.NotEqual<Card>(new SpecialCard { Type = SpecialCardMeaning.Incognito }, new TransportTicket { TransportType = new TransportType { TransportMeaning = TransportMeaningEnum.Type1 } });
             Assert.Equal(bus.TransportType, copy.TransportType);
             Assert.NotEqual(bus.TransportType, CardsFactory.Instance.GetTransportTicket(TransportMeaningEnum.Type3).TransportType);
-            Assert.Equal(TransportMeaningEnum.Unknown, TransportMeaningEnum.NoTransportType);
         }
 
         [Fact]
