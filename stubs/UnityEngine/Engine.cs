@@ -290,13 +290,22 @@ namespace UnityEngine
                 return;
             }
             var active = go.activeInHierarchy;
-            foreach (var mb in go.Descendants(true).SelectMany(d => d.Components.OfType<MonoBehaviour>()).ToList())
+            // Only the objects whose own chain up to go is active change with it.
+            Func<GameObject, bool> follows = d =>
+            {
+                for (var t = d.transform; t != go.transform; t = t.parent)
+                {
+                    if (!t.gameObject.ActiveSelf) return false;
+                }
+                return true;
+            };
+            foreach (var mb in go.Descendants(true).Where(follows).SelectMany(d => d.Components.OfType<MonoBehaviour>()).ToList())
             {
                 if (active && !mb.Awoken)
                 {
                     Wake(mb);
                 }
-                else if (mb.Awoken && mb.Enabled && mb.gameObject.activeInHierarchy == active)
+                else if (mb.Awoken && mb.Enabled)
                 {
                     Call(mb, active ? "OnEnable" : "OnDisable");
                 }
