@@ -60,7 +60,21 @@ namespace Example
             {
                 Touch();
             }
-            switch (words[0])
+            try
+            {
+                report = Run(words[0], args, number);
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+            {
+                report = "cannot read the command: " + line;
+            }
+            return (report == null ? "" : report + "\n") + Screen();
+        }
+
+        private string Run(string command, string[] args, Func<int, float> number)
+        {
+            string report = null;
+            switch (command)
             {
                 case "show":
                     break;
@@ -95,10 +109,10 @@ namespace Example
                     Key(args[0]);
                     break;
                 default:
-                    report = "unknown command: " + words[0];
+                    report = "unknown command: " + command;
                     break;
             }
-            return (report == null ? "" : report + "\n") + Screen();
+            return report;
         }
 
         public string Press(string key, float dx = 0, float dy = 0)

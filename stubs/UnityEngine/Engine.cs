@@ -95,6 +95,7 @@ namespace UnityEngine
             PointerOverUI = false;
             Input.Clear();
             Time.Now = 0;
+            LastException = null;
         }
 
         /// <summary>Every object of the scene, active or not, depth first.</summary>
