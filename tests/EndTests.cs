@@ -21,11 +21,6 @@ namespace Game.Tests
             get { return (ScriptedState)GameState.Instance; }
         }
 
-        private bool Showing(string overlay)
-        {
-            return Engine.SceneObjects().Any(go => go.name == overlay + "(Clone)" && Example.Host.Showing(go));
-        }
-
         [Fact]
         public void Job08_EndOfTheGame_ADetectiveOnThePhantomsSiteWins()
         {
@@ -35,7 +30,7 @@ namespace Game.Tests
             State.Place(Game.Actors[0], move.Site);
             PlayMove(move.Site, move.Type);
             WaitForStep(2);
-            Assert.True(Showing("PhantomLostOverlay"));
+            Assert.True(Showing("PhantomLostOverlay(Clone)"));
 
             Host.Key("escape");
             Assert.DoesNotContain(Engine.SceneObjects(), go => go.name == "QuitOverlay(Clone)");
@@ -48,10 +43,10 @@ namespace Game.Tests
             Host.Press("StartPhantomTurn");
             State.Jump(24 * 3 - 1);
             Host.Frames(Example.Host.SettleFrames);
-            Assert.False(Showing("PhantomWonOverlay"));
+            Assert.False(Showing("PhantomWonOverlay(Clone)"));
             PlayStep();
-            Assert.True(Showing("PhantomWonOverlay"));
-            Assert.False(Showing("PhantomLostOverlay"));
+            Assert.True(Showing("PhantomWonOverlay(Clone)"));
+            Assert.False(Showing("PhantomLostOverlay(Clone)"));
         }
 
         [Fact]

@@ -9,11 +9,6 @@ namespace Game.Tests
 {
     public class MenuAndCameraTests : HostTest
     {
-        private static bool Showing(string name)
-        {
-            return Engine.SceneObjects().Any(go => go.name == name && Example.Host.Showing(go));
-        }
-
         [Fact]
         public void Job10_MenusAndLeaving()
         {

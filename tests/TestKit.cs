@@ -131,6 +131,12 @@ namespace Game.Tests
             return (index + 1).ToString();
         }
 
+        /// <summary>Whether an object of that name is showing.</summary>
+        protected static bool Showing(string name)
+        {
+            return Engine.SceneObjects().Any(go => go.name == name && Host.Showing(go));
+        }
+
         protected static GameObject Find(string name)
         {
             return Engine.SceneObjects().First(go => go.name == name);

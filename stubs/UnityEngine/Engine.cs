@@ -134,25 +134,13 @@ namespace UnityEngine
                 }
             }
 
-            foreach (var mb in Live().Where(m => m.Started))
-            {
-                if (IsLive(mb))
-                {
-                    Call(mb, "Update");
-                }
-            }
+            Broadcast("Update");
 
             events.Add(new Event { type = EventType.Repaint, mousePosition = Input.GuiPosition });
             foreach (var evt in events)
             {
                 Event.current = evt;
-                foreach (var mb in Live().Where(m => m.Started))
-                {
-                    if (IsLive(mb))
-                    {
-                        Call(mb, "OnGUI");
-                    }
-                }
+                Broadcast("OnGUI");
             }
             Event.current = null;
 
@@ -185,6 +173,18 @@ namespace UnityEngine
             foreach (var root in Roots.ToList())
             {
                 WakeTree(root);
+            }
+        }
+
+        /// <summary>Calls the message on every started script that is still live when its turn comes.</summary>
+        private static void Broadcast(string message)
+        {
+            foreach (var mb in Live().Where(m => m.Started))
+            {
+                if (IsLive(mb))
+                {
+                    Call(mb, message);
+                }
             }
         }
 
