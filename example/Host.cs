@@ -129,21 +129,11 @@ namespace Example
             var point = (Vector2)button.transform.position + new Vector2(dx, dy);
             var filter = button.GetComponent<ICanvasRaycastFilter>();
             var reaches = filter == null || filter.IsRaycastLocationValid(point, null);
-            Engine.PointerOverUI = reaches;
             if (EventSystem.current != null)
             {
                 EventSystem.current.SetSelectedGameObject(reaches ? button.gameObject : null);
             }
-            MoveTo(point);
-            Input.FeedButton(0, true);
-            Engine.Frame();
-            Input.FeedButton(0, false);
-            if (reaches)
-            {
-                button.onClick.Invoke();
-            }
-            Engine.Frame();
-            Engine.PointerOverUI = false;
+            Click(point, reaches, reaches ? button.onClick.Invoke : (Action)null);
             Frames(SettleFrames);
             return reaches ? null : "the press passed through " + key;
         }
@@ -248,14 +238,23 @@ namespace Example
             Frames(SettleFrames);
         }
 
-        private static void Click(Vector2 point)
+        /// <summary>
+        /// A left click: a frame with the button down, then one with it up; a click on the UI calls
+        /// its handler between the two, as the engine's event system does on release.
+        /// </summary>
+        private static void Click(Vector2 point, bool onUi = false, Action released = null)
         {
-            Engine.PointerOverUI = false;
+            Engine.PointerOverUI = onUi;
             MoveTo(point);
             Input.FeedButton(0, true);
             Engine.Frame();
             Input.FeedButton(0, false);
+            if (released != null)
+            {
+                released();
+            }
             Engine.Frame();
+            Engine.PointerOverUI = false;
         }
 
         /// <summary>The pointer moves to the point before a press, as a hand does.</summary>
