@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -30,6 +34,7 @@ public class SaveLoadFile{
     try
     {
       var bf = new BinaryFormatter();
+      bf.Binder = new SavedTypesBinder();
       using (var file = File.OpenRead(PersistanceDataPath + localFilePath))
       {
         var data = bf.Deserialize(file) as T;
@@ -116,5 +121,48 @@ public class SaveLoadFile{
   public static bool FileExist(string localFilePath)
   {
     return File.Exists(PersistanceDataPath + localFilePath);
+  }
+
+  /// <summary>
+  /// Lets a loaded file hold only the game's own types and the values and collections they are
+  /// made of; any other type stops the load.
+  /// </summary>
+  private class SavedTypesBinder : SerializationBinder
+  {
+    private static readonly Type[] Collections =
+    {
+      typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), typeof(ReadOnlyCollection<>),
+      EqualityComparer<int>.Default.GetType().GetGenericTypeDefinition(),
+      EqualityComparer<object>.Default.GetType().GetGenericTypeDefinition()
+    };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+      var type = Type.GetType(typeName + ", " + assemblyName, true);
+      if (!IsSaved(type))
+      {
+        throw new SerializationException("Type " + type + " is not part of a saved game");
+      }
+      return type;
+    }
+
+    private static bool IsSaved(Type type)
+    {
+      if (type.IsArray)
+      {
+        return IsSaved(type.GetElementType());
+      }
+      if (type.IsGenericType)
+      {
+        var definition = type.GetGenericTypeDefinition();
+        return (IsGame(definition) || Collections.Contains(definition)) && type.GetGenericArguments().All(IsSaved);
+      }
+      return IsGame(type) || type.IsPrimitive || type.IsEnum || type == typeof(string);
+    }
+
+    private static bool IsGame(Type type)
+    {
+      return type.Assembly == typeof(SaveLoadFile).Assembly;
+    }
   }
 }

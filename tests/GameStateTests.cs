@@ -170,7 +170,9 @@ namespace Game.Tests
         {
             Step(2, Taxi);
             Step(8, Taxi);
-            Assert.True(SaveLoadFile.SaveFile("/state.sav", _state));
+            var saved = (GameState)Activator.CreateInstance(typeof(GameState), true);
+            saved.Init(_state);
+            Assert.True(SaveLoadFile.SaveFile("/state.sav", saved));
             var loaded = SaveLoadFile.LoadFile<GameState>("/state.sav");
 
             var restored = new ScriptedState();

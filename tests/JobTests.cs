@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using Assets.Scripts.Core.Game;
 using CatchThePhantom.Core.Actors;
 using CatchThePhantom.Core.Game;
@@ -240,6 +241,10 @@ namespace Game.Tests
             Host.Press("ToMenu");
             StartGame();
             Assert.False(File.Exists(save));
+
+            // A file holding a type that is not the game's is not read back.
+            SaveLoadFile.SaveFile(SaveFileManager.GAME_STATE_FILEPATH, new StringBuilder("save"));
+            Assert.Null(SaveLoadFile.LoadFile<StringBuilder>(SaveFileManager.GAME_STATE_FILEPATH));
         }
 
         /// <summary>Round, turn, and each actor's site, tickets and moves, with where its piece stands.</summary>
