@@ -73,6 +73,7 @@ namespace Game.Tests
             Assert.False(_state.IsMovePossible(Site(9)));
             Assert.Throws<TransitionNotPossibleException>(() => _state.PerformMove(Site(9), Taxi));
             Assert.Throws<TransitionNotPossibleException>(() => _state.PerformMove(Site(8), Type(TransportMeaningEnum.Inkognito)));
+            Assert.Throws<TransitionNotPossibleException>(() => _state.PerformMove(Site(8), Type(TransportMeaningEnum.Type2)));
             _state.GetCardsForActor(_first)[CardsFactory.Instance.GetTransportTicket(TransportMeaningEnum.Type3)] = 0;
             Assert.False(_state.IsMovePossible(Site(8)));
             Assert.Throws<TransitionNotPossibleException>(() => _state.PerformMove(Site(8), Taxi));

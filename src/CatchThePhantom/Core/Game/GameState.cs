@@ -517,14 +517,19 @@ namespace CatchThePhantom.Core.Game
 
             Debug.Log("ATTEMPT to perform Move @ newSite = " + newSite + ", tt = " + transportType.Name);
 
-            // IsMovePossible only proves that some ticket fits the road. The ticket for the chosen
-            // transportType is checked next.
+            // IsMovePossible only proves that some ticket fits the road. The road must also carry
+            // the chosen transportType (Inkognito goes on any road), and its ticket is checked next.
             if (!IsMovePossible(newSite))
             {
                 throw new TransitionNotPossibleException("Move to " + newSite + " is not possible - no route!");
             }
 
             Actor currActor = CurrentActor;
+            var road = GetCurrentSiteForActor(currActor).Neighbours.First(t => t.First == newSite.Index).Second;
+            if (transportType.TransportMeaning != TransportMeaningEnum.Inkognito && !road.TransportTypes.Contains(transportType))
+            {
+                throw new TransitionNotPossibleException("Move to " + newSite + " is not possible by " + transportType);
+            }
             var ticket = _cardPosessions[currActor].Select(kvp => kvp.Key).Where(c => c is TransportTicket).Cast<TransportTicket>().FirstOrDefault(c => c.TransportType.Equals(transportType));
 
             if (ticket == null)
