@@ -180,8 +180,9 @@ public class ButtonPopupAnimation : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
-        // Back to Expand so the next enable flies out again.
+        // Back to Expand so the next enable flies out again, from the origin.
         _state = ButtonCycle.Expand;
+        _delta = 0f;
         transform.position = new Vector3(_originalLocation.x, _originalLocation.y);
         _originalLocation = Vector3.zero;
     }

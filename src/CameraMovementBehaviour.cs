@@ -100,7 +100,8 @@ public class CameraMovementBehaviour : MonoBehaviour {
             }
         }
 
-        if (Input.GetMouseButtonDown(1)) {
+        // Two fingers landing start a tilt as a right press does; touches press no right button.
+        if (Input.GetMouseButtonDown(1) || (Input.touchCount == 2 && touchCount != 2)) {
             // On side seats (90 or 270) the rig is rolled, so pitch and yaw are read from swapped
             // Euler axes.
             var tmpA = Utils.RoundAngle(GameState.Instance.CurrentPlayerAxisRotation);
@@ -139,9 +140,10 @@ public class CameraMovementBehaviour : MonoBehaviour {
             // If too far away, revert
             var distance2 = this.transform.localPosition.x * this.transform.localPosition.x + this.transform.localPosition.z * Ratio * this.transform.localPosition.z * Ratio;
 
-            // Scales x and z by Range2/distance2 to pull the rig back inside the range.
+            // Scales x and z by the square root of Range2/distance2 to pull the rig back onto the
+            // edge of the range.
             if (distance2 > Range2) {
-                var ratio = Range2 / distance2;
+                var ratio = Mathf.Sqrt(Range2 / distance2);
                 this.transform.localPosition = new Vector3(this.transform.localPosition.x * ratio, this.transform.localPosition.y, this.transform.localPosition.z * ratio);
             }
         }
@@ -151,7 +153,7 @@ public class CameraMovementBehaviour : MonoBehaviour {
             pitch -= 2 * Input.GetAxis("Mouse Y");
             SetCamera();
         }
-        if (Input.GetMouseButton(1) && Input.touchCount == 2) {
+        if (Input.touchCount == 2) {
             var touch1 = Input.GetTouch(0);
             var touch2 = Input.GetTouch(1);
 

@@ -194,8 +194,11 @@ public class DemoGameMapLevelManager : MonoBehaviour
             var detective = playingDetectives[i];
 
             var slipPosition = PlayerExpandedMenuHandler.GetActorSlip(playingPlayers[i].GuiPosition);
-           // Unlike a new game, a missing slot here is not checked for null.
-           slipPosition.Actor = detective; //nastavujem do riadku hraca v informacnom menu
+            // As in a new game, a detective with no menu slot still gets a piece, just no menu row.
+            if (slipPosition != null)
+            {
+                slipPosition.Actor = detective; //nastavujem do riadku hraca v informacnom menu
+            }
 
             var playerStone = GameObject.Instantiate(playerStonPrefab);
             playerStone.name = detective.Name;

@@ -82,7 +82,11 @@ public class PlayerGameObject : MonoBehaviour
         if (Actor != null)
         {
             // A colour string that fails to parse leaves the colour white.
-            ColorUtility.TryParseHtmlString(Actor.Color, out color);    
+            Color parsed;
+            if (ColorUtility.TryParseHtmlString(Actor.Color, out parsed))
+            {
+                color = parsed;
+            }
         }
         
         for (int i = 0; i < _renderers.Length; i++)
@@ -172,9 +176,15 @@ public class PlayerGameObject : MonoBehaviour
     {
         var navMeshAgent = this._navMeshAgent ?? GetComponent<NavMeshAgent>();
 
-        navMeshAgent.enabled = false;
+        if (navMeshAgent != null)
+        {
+            navMeshAgent.enabled = false;
+        }
         transform.position = newPosition;
-        navMeshAgent.enabled = true;
+        if (navMeshAgent != null)
+        {
+            navMeshAgent.enabled = true;
+        }
     }
 
     public void TeleportToTargetDestination()

@@ -22,14 +22,14 @@ public class PlayerGlobalHandler : MonoBehaviour {
         if (_originalScale == 0)
             _originalScale = 1;
 
-        // Starts hidden: scaled to zero, or transparent and not catching clicks.
+        // Starts hidden: scaled to zero, or transparent and catching clicks only if it is expanding.
         if (CanvasGroup == null)
         {
             transform.localScale = Vector2.zero;
         }
         else
         {
-            CanvasGroup.blocksRaycasts = false;
+            CanvasGroup.blocksRaycasts = !Shrinking;
             CanvasGroup.alpha = 0f;
         }
     }

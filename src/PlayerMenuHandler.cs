@@ -42,10 +42,14 @@ public class PlayerMenuHandler : MonoBehaviour {
         }
 	
         ticket.FindChild("Text").gameObject.GetComponent<Text>().text = count.ToString();
-        // A ticket turned gray is not changed back here when its count rises again.
+        // A ticket turned gray goes back to white when its count rises again.
         if (count < 1)
         {
             ticket.gameObject.GetComponent<Image>().color = Color.gray;
+        }
+        else
+        {
+            ticket.gameObject.GetComponent<Image>().color = Color.white;
         }
     }
 

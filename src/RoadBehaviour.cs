@@ -113,7 +113,7 @@ public class RoadBehaviour : MonoBehaviour
                     return LineMaterials.FirstOrDefault();
             }
         }
-        catch (ArgumentOutOfRangeException)
+        catch (IndexOutOfRangeException)
         {
             return LineMaterials.FirstOrDefault();
         }

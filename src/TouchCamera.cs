@@ -29,6 +29,8 @@ public class TouchCamera : MonoBehaviour {
                 oldTouchPositions[0] = newTouchPosition1;
             }
         } else {
+            // Marks the two-finger state so lifting a finger resets the reference.
+            oldTouchPositions[1] = Input.GetTouch(1).position;
         }
     }
 }

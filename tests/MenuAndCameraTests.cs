@@ -148,6 +148,12 @@ namespace Game.Tests
             Host.Touch(new Vector2(150, 100));
             Host.Touch();
             Assert.Equal(640 - 50, overview.position.x, 1);
+            // Lifting the first of two fingers does not pan by the gap to the second.
+            Host.Touch(new Vector2(100, 100));
+            Host.Touch(new Vector2(100, 100), new Vector2(300, 100));
+            Host.Touch(new Vector2(300, 100));
+            Host.Touch();
+            Assert.Equal(640 - 50, overview.position.x, 1);
         }
     }
 }

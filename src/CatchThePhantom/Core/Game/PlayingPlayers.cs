@@ -101,7 +101,11 @@ namespace CatchThePhantom.Core.Game
             var player = this.PlayersInGame.FirstOrDefault(p => p.GuiPosition == index);
             if (player != null)
             {
-                this.colorPool[player.Color] = true;
+                // A player added when no colour was free holds none to give back.
+                if (player.Color != null)
+                {
+                    this.colorPool[player.Color] = true;
+                }
                 this.PlayersInGame.Remove(player);
             }
         }

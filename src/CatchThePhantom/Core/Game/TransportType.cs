@@ -37,18 +37,11 @@ namespace CatchThePhantom.Core.Game
         }
 
         /// <summary>
-        /// The hash also mixes in Name and Color, so types that are equal by meaning but differ in
-        /// name or colour can hash apart; in dictionaries and sets keep one instance per meaning.
+        /// Like equality, the hash looks only at TransportMeaning.
         /// </summary>
         public override int GetHashCode()
         {
-            unchecked
-            {
-                var hashCode = (Name != null ? Name.GetHashCode() : 0);
-                hashCode = (hashCode*397) ^ (Color != null ? Color.GetHashCode() : 0);
-                hashCode = (hashCode*397) ^ (int) TransportMeaning;
-                return hashCode;
-            }
+            return (int) TransportMeaning;
         }
 
         public override string ToString()

@@ -58,9 +58,9 @@ namespace CatchThePhantom.Core.Maps
                 do
                 {
                     maxIterations -= 1;
-                    // The arguments pass max - 1 and 0 so that rnd stays a valid index into
-                    // rndSites; an empty map leaves no valid index.
-                    var rnd = Utils.GetRandomInt(max - 1, 0);
+                    // The upper bound is exclusive, so rnd stays a valid index into rndSites; an
+                    // empty map leaves no valid index.
+                    var rnd = Utils.GetRandomInt(max, 0);
                     pickedVertexIndx = rndSites[rnd].Index;
                 } while (_initialSites.ContainsValue(pickedVertexIndx) && maxIterations > 0);
 
