@@ -525,8 +525,8 @@ namespace CatchThePhantom.Core.Game
             }
 
             Actor currActor = CurrentActor;
-            var road = GetCurrentSiteForActor(currActor).Neighbours.First(t => t.First == newSite.Index).Second;
-            if (transportType.TransportMeaning != TransportMeaningEnum.Inkognito && !road.TransportTypes.Contains(transportType))
+            if (transportType.TransportMeaning != TransportMeaningEnum.Inkognito
+                && !newSite.ListAvailableTransportTypesToMeFromSite(GetCurrentSiteForActor(currActor).Index).Contains(transportType))
             {
                 throw new TransitionNotPossibleException("Move to " + newSite + " is not possible by " + transportType);
             }
